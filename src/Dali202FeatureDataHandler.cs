@@ -16,7 +16,7 @@ internal class Dali202FeatureDataHandler : FeatureDataHandlerBase, IFileDataHand
 {
 
     public Dali202FeatureDataHandler(FeatureViewModel viewModel)
-        : base(viewModel, FeatureSet.Dali202)
+        : base(viewModel, FeatureSet.Dali202.FeatureId)
     {
     }
 
