@@ -155,11 +155,13 @@ namespace FeatureDali202.Tests
             Dali202ViewModel source = (Dali202ViewModel)plugin.GetViewModel(1);
             source.ProlongTime.Value = 77;
             source.DurationTestInterval.Max = 40;
+            source.ProlongTimeMultiplyFactor = 2;
             int changes = 0;
             viewModel.ViewModelChanged += (sender, enabledChanged) => changes++;
             viewModel.Copy(source);
             Assert.Equal(77, viewModel.ProlongTime.Value);
             Assert.Equal(40, viewModel.DurationTestInterval.Max);
+            Assert.Equal(2, viewModel.ProlongTimeMultiplyFactor);
             Assert.NotEqual(0, changes);
             Assert.Throws<ArgumentException>(() => viewModel.Copy(new OtherViewModel()));
         }

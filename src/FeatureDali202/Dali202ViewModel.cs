@@ -13,14 +13,13 @@ namespace FeatureDali202
 
         /// <summary>
         /// Events are detached during the copy so the base copy raises no per-property
-        /// notifications; a single change notification follows once subscriptions are restored.
+        /// notifications; the base copy then raises the single change notification.
         /// </summary>
         public override void Copy(FeatureViewModel model)
         {
             UnsubscribeEvents();
             base.Copy(model);
             SubscribeEvents();
-            InvokeViewModelChanged(false);
         }
     }
 }

@@ -67,6 +67,8 @@ namespace FeatureDali202
             }
 
             base.Copy(model);
+            // The base Copy does not carry the prolong factor, so it is copied here as well.
+            ProlongTimeMultiplyFactor = dali202Data.ProlongTimeMultiplyFactor;
             // Listeners are told about the change after the values are copied.
             InvokeViewModelChanged(false);
 
