@@ -53,7 +53,7 @@ namespace FeatureDali202.Tests
             viewModel.TestExecutionTimeout.Value = testExecutionTimeout;
         }
 
-        #region Job 1: plug-in and script
+        #region Plug-in and script
 
         [Fact]
         public void PluginServesOnlyTheConfigurationScriptOnTheFeatureBank()
@@ -65,7 +65,7 @@ namespace FeatureDali202.Tests
 
         #endregion
 
-        #region Job 2: new view model
+        #region New view model
 
         [Fact]
         public void NewViewModelHasNamesDefaultsAndLimits()
@@ -83,7 +83,7 @@ namespace FeatureDali202.Tests
 
         #endregion
 
-        #region Job 3: read the configuration
+        #region Read the configuration
 
         [Fact]
         public void ReadConfigurationFillsTheTemporaryModelAndNotTheLiveOne()
@@ -103,7 +103,7 @@ namespace FeatureDali202.Tests
 
         #endregion
 
-        #region Job 4: write the configuration
+        #region Write the configuration
 
         [Fact]
         public void WriteConfigurationWritesTheFiveSettingsAndLocksTheBank()
@@ -120,7 +120,7 @@ namespace FeatureDali202.Tests
 
         #endregion
 
-        #region Job 5: compare and copy
+        #region Compare and copy
 
         private sealed class OtherViewModel : FeatureViewModel
         {
@@ -179,7 +179,7 @@ namespace FeatureDali202.Tests
 
         #endregion
 
-        #region Job 6: save to file data
+        #region Save to file data
 
         [Fact]
         public void GetFeatureDataSavesTheFiveSettingsWithTheHeader()
@@ -214,7 +214,7 @@ namespace FeatureDali202.Tests
 
         #endregion
 
-        #region Job 7: load from file data
+        #region Load from file data
 
         [Fact]
         public void SetFeatureDataLoadsIntoAValidatedCopy()
